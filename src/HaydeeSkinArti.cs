@@ -154,8 +154,8 @@ namespace HaydeeSkinArti
 
             // Array.Resize allocates a new array and stores it back into the controller's field,
             // so the skin indexes already in the array keep their positions and the new outfit
-            // always takes the last slot. With the base game's skins plus two outfits added by
-            // earlier calls, the length goes from n+2 to n+3, and this outfit sits at index n+2.
+            // always takes the last slot. With the base game's skins plus the outfit added by the
+            // earlier call, the length goes from n+1 to n+2, and this outfit sits at index n+1.
             // Call order therefore fixes the outfit indexes, and reordering the three Add calls
             // changes which saved index picks which outfit.
             Array.Resize(ref modelSkinController.skins, modelSkinController.skins.Length + 1);
