@@ -34,9 +34,10 @@ namespace Example
             var skins = BodyCatalog.GetBodySkins(BodyCatalog.FindBodyIndex(mageBody));
             for (var index = 0; index < skins.Length; index++)
             {
-                var material = skins[index].rendererInfos.FirstOrDefault(info => info.renderer == mainRenderer).defaultMaterial;
-                var mesh = skins[index].meshReplacements.FirstOrDefault(replacement => replacement.renderer == mainRenderer).mesh;
-                Console.WriteLine($"{index}: {Language.GetString(skins[index].nameToken)}, material {material?.name ?? "none"}, mesh {mesh?.name ?? "none"}");
+                var skin = skins[index];
+                var material = skin.rendererInfos.FirstOrDefault(info => info.renderer == mainRenderer).defaultMaterial;
+                var mesh = skin.meshReplacements.FirstOrDefault(replacement => replacement.renderer == mainRenderer).mesh;
+                Console.WriteLine($"{index}: {Language.GetString(skin.nameToken)}, material {material?.name ?? "none"}, mesh {mesh?.name ?? "none"}");
             }
         }
     }
